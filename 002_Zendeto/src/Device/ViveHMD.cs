@@ -1,0 +1,34 @@
+using Zendeto.Metric;
+using Zendeto.Log;
+namespace Zendeto.Device
+{
+	/// <summary>
+	/// Headset backed by the Vive kit; model and brand are fixed values.
+	/// </summary>
+	internal class ViveHMD : HMD, Device
+	{
+		private string  smartphoneID;
+		private ImmutableMetric deviceID;
+		private ImmutableMetric deviceModel;
+		private ImmutableMetric deviceKind;
+		
+		public ViveHMD()
+		{
+		}
+		
+		public bool IsPresent
+		{
+			get { return true; }
+		}
+		
+		public void CreateMetrics(){
+			
+			deviceModel = new ImmutableMetric("d.headset","model","HTC Vive");
+			MetricPool.Instance.AddMetric(deviceModel);
+			
+			// This field holds the brand metric, despite its name.
+			deviceKind = new ImmutableMetric("d.headset", "brand", "HTC");
+			MetricPool.Instance.AddMetric(deviceKind);
+		}
+	}
+}
