@@ -46,7 +46,7 @@ namespace Zendeto.Log {
 		private List<LoggerPlugin> loggerPlugins;
 
 		/// <summary>
-		/// None is the lowest level, so at this setting no message would pass a level filter.
+		/// None is the lowest level, so at this setting only messages of type None reach the plugins.
 		/// </summary>
 		private const Logger.Type LOG_LEVEL = Logger.Type.None;
 
@@ -77,10 +77,18 @@ namespace Zendeto.Log {
 		}
 
 		/// <summary>
-		/// The body is empty, so all calls are discarded and registered plugins never receive
-		/// messages.
+		/// Keeps every message in the log list, and hands it to the plugins only when its type is
+		/// within LOG_LEVEL.
 		/// </summary>
 		public void Log(Type type, string message) {
+			lock (syncRoot) {
+				logs.Add(new Log(type, message));
+			}
+			if (type <= LOG_LEVEL) {
+				foreach (LoggerPlugin plugin in loggerPlugins) {
+					plugin.Log(type, message);
+				}
+			}
 		}
 		
 		public void AddPlugin(LoggerPlugin plugin) {

@@ -99,6 +99,30 @@ namespace Zendeto.Metric {
 		}
 	}
 
+	/// <summary>
+	/// A metric whose value changes; Update takes the new value, and it matches UpdateMetricHandler
+	/// so that it can listen to a value source.
+	/// </summary>
+	internal class MutableMetric : Metric {
+
+		public MutableMetric(string path, string key)
+			: base(path, key) {
+		}
+
+		public void Update(object sender, ValueContainer e) {
+			if (e is StringValueContainer) {
+				this.value = ((StringValueContainer) e).Value;
+			} else if (e is IntegerValueContainer) {
+				this.value = ((IntegerValueContainer) e).Value.ToString();
+				this.isNumeric = true;
+			} else if (e is RealValueContainer) {
+				this.value = ((RealValueContainer) e).Value.ToString(System.Globalization.CultureInfo.InvariantCulture);
+				this.isNumeric = true;
+			}
+		}
+
+	}
+
 	internal class MetricPool {
 
 		private List<Metric> staticMetrics;
@@ -157,6 +181,14 @@ namespace Zendeto.Metric {
 		public IList<Metric> GetListOfStaticMetrics() {
 			Log.Logger.Instance.Log(Log.Logger.Type.Debug, "GetListOfStaticMetrics");
 			return this.staticMetrics.AsReadOnly();
+		}
+
+	}
+
+	internal class RealAverageMetric : MutableMetric {
+
+		public RealAverageMetric(string path, string key)
+			: base(path, key) {
 		}
 
 	}
