@@ -49,7 +49,7 @@ public class IntroMenuManager : MonoBehaviour, ISceneBehavior
 
         // Start shows only before the intro is done. At any other progress step, Continue shows
         // instead.
-        if (ProgressManager.GetProgress() == ProgressManager.ProgressStep.INTRO_INCOMPLETE) //start
+        if (ProgressManager.GetProgress() == SavePoints.NO_PROGRESS) //start
         {
             Start.SetActive(true);
         }

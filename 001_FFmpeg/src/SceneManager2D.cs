@@ -107,7 +107,7 @@ public class SceneManager2D : MonoBehaviour
 
         // With no saved progress only Start is shown; otherwise every New/Resume object is shown
         // instead.
-        if (ProgressManager.GetProgress() == ProgressManager.Progress.none)
+        if (ProgressManager.GetProgress() == SavePoints.NO_PROGRESS)
         {
             StartObj.SetActive(true);
         }
