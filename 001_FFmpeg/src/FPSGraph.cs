@@ -78,9 +78,9 @@ public class FPSGraph : MonoBehaviour
 
             for (int x = frameLimit - 1; x >= 0; x--)
             {
-                // Oldest to newest from left to right: x = frameLimit-1 maps to idx, the newest
+                // Oldest to newest from left to right: x = frameLimit-1 maps to idx-1, the newest
                 // sample.
-                int currentIdx = (x + idx + 1) % frameLimit;
+                int currentIdx = (x + idx) % frameLimit;
                 float percentage = (float)framesArr[currentIdx] / FramerateMax;
                 for (int y = 0; y < height; y++)
                 {
