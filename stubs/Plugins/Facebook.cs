@@ -1,6 +1,8 @@
-// Stand-in for the Facebook SDK for Unity: initialises at once and prints the app events.
+// Stand-in for the Facebook SDK for Unity: it initialises on the next frame, as the SDK answers
+// later than the call, and prints the app events.
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
 
 namespace Facebook.Unity
 {
@@ -12,8 +14,9 @@ namespace Facebook.Unity
 
         public static void Init(InitDelegate onInitComplete)
         {
-            IsInitialized = true;
-            onInitComplete();
+            GameObject sdk = new GameObject("UnityFacebookSDKPlugin");
+            Object.DontDestroyOnLoad(sdk);
+            sdk.AddComponent<FacebookSdk>().onInitComplete = onInitComplete;
         }
 
         public static void ActivateApp() { System.Console.WriteLine("[facebook] activate app"); }
@@ -22,6 +25,20 @@ namespace Facebook.Unity
         {
             string data = parameters == null ? "" : " " + string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value));
             System.Console.WriteLine("[facebook] " + logEvent + data);
+        }
+
+        class FacebookSdk : MonoBehaviour
+        {
+            public InitDelegate onInitComplete;
+
+            void Update()
+            {
+                if (onInitComplete == null) return;
+                IsInitialized = true;
+                InitDelegate callback = onInitComplete;
+                onInitComplete = null;
+                callback();
+            }
         }
     }
 }

@@ -15,6 +15,7 @@ public class MediaPlayerCtrl : MonoBehaviour
 
     public bool m_bLoop;
     public PlaybackAsyncCallback OnEnd;
+    [System.NonSerialized]
     public AudioSource AudioSource;
 
     MEDIAPLAYER_STATE state = MEDIAPLAYER_STATE.NOT_READY;
@@ -35,9 +36,19 @@ public class MediaPlayerCtrl : MonoBehaviour
         if (!Lengths.TryGetValue(fileName, out length)) length = DefaultLength;
     }
 
-    public void Play() { if (state == MEDIAPLAYER_STATE.PAUSED || state == MEDIAPLAYER_STATE.STOPPED || state == MEDIAPLAYER_STATE.READY) state = MEDIAPLAYER_STATE.PLAYING; }
+    public void Play()
+    {
+        if (state != MEDIAPLAYER_STATE.PAUSED && state != MEDIAPLAYER_STATE.STOPPED) return;
+        System.Console.WriteLine("[video] " + name + " plays");
+        state = MEDIAPLAYER_STATE.PLAYING;
+    }
 
-    public void Pause() { if (state == MEDIAPLAYER_STATE.PLAYING) state = MEDIAPLAYER_STATE.PAUSED; }
+    public void Pause()
+    {
+        if (state != MEDIAPLAYER_STATE.PLAYING) return;
+        System.Console.WriteLine("[video] " + name + " pauses");
+        state = MEDIAPLAYER_STATE.PAUSED;
+    }
 
     public void Stop() { state = MEDIAPLAYER_STATE.STOPPED; position = 0f; }
 

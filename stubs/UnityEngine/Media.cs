@@ -29,6 +29,7 @@ namespace UnityEngine
         public void Play()
         {
             if (!enabled || clip == null) return;
+            Console.WriteLine("[audio] " + name + " plays " + clip.name);
             playing = true;
             paused = false;
             time = 0f;
