@@ -377,7 +377,7 @@ public static class Scenes
     {
         foreach (MonoBehaviour c in roots.ToList().SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>(true)).ToList())
             foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized && f.GetValue(c) == null)
+                if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && f.GetValue(c) == null)
                     f.SetValue(c, Make(f.FieldType, f.Name, c.gameObject));
     }
 
