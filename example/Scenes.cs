@@ -203,8 +203,8 @@ public static class Scenes
         rooftop.CameraVRHead = Rig.VRHead;
         rooftop.CameraVRHeadL = Rig.VRHead.transform.Find("LeftEye").gameObject;
         rooftop.CameraVRHeadR = Rig.VRHead.transform.Find("RightEye").gameObject;
-        rooftop.binocularsCB = Obj("Binoculars", Rig.CBHead).AddComponent<BinocularsManager>().gameObject;
-        rooftop.binocularsVR = Obj("Binoculars", Rig.VRHead).AddComponent<BinocularsManager>().gameObject;
+        rooftop.binocularsCB = Binoculars(Rig.CBHead);
+        rooftop.binocularsVR = Binoculars(Rig.VRHead);
         rooftop.WindowView1 = Obj("WindowView1", go).AddComponent<MediaPlayerCtrl>().gameObject;
         rooftop.WindowView2 = Obj("WindowView2", go).AddComponent<MediaPlayerCtrl>().gameObject;
         rooftop.WindowView3 = Obj("WindowView3", go).AddComponent<MediaPlayerCtrl>().gameObject;
@@ -218,6 +218,14 @@ public static class Scenes
         rooftop.Window4 = windows[3];
         Master.SceneObservation = go;
         Master.Scenes = new[] { go };
+    }
+
+    static GameObject Binoculars(GameObject head)
+    {
+        BinocularsManager binoculars = Obj("Binoculars", head).AddComponent<BinocularsManager>();
+        binoculars.Zoom0 = Obj("Zoom0", binoculars.gameObject, false);
+        binoculars.Zoom1 = Obj("Zoom1", binoculars.gameObject, false);
+        return binoculars.gameObject;
     }
 
     static void Apartment()
