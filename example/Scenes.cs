@@ -284,6 +284,8 @@ public static class Scenes
     {
         Master = Obj("MasterController").AddComponent<MasterController>();
         Master.StartingScene = starting;
+        // Only the Main scene has a menu and credits; elsewhere they are never shown.
+        Master.IntroMenu = Master.Credits = Obj("NoMenu", Master.gameObject, false);
         Audio = Obj("AudioManager");
         Audio.AddComponent<AudioManager>();
         Sphere = Obj("VideoSphere");
