@@ -39,6 +39,9 @@ public abstract class GameTest : IDisposable
         Application.platform = RuntimePlatform.Android;
         SystemInfo.deviceModel = "Stand-in Phone";
         MainConfig.baseUrl = Serve("nothing", "");
+        // The game starts analytics once a run, and its timers outlive a test's new start:
+        // only the analytics tests start it, with credentials of their own.
+        MainConfig.ZendetoID = "";
         Host.Exceptions.Clear();
         Host.LookTarget = null;
     }
