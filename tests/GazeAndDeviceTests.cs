@@ -1,6 +1,5 @@
 using System.Text.RegularExpressions;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -34,18 +33,6 @@ public class GazeAndDeviceTests : GameTest
         Assert.False(Find<OfficeExaminationManager>().ItemNewspaper.isFound);
         Run("wait 0.6");
         Assert.True(Find<OfficeExaminationManager>().ItemNewspaper.isFound);
-    }
-
-    [Fact]
-    public void AListedModelPlaysTheLowClips()
-    {
-        SystemInfo.deviceModel = "Low Phone";
-        MainConfig.baseUrl = Serve("content.php?v=1", "<content><lowdevices><device>Low Phone</device></lowdevices></content>");
-        Start("Preload3D");
-        Run("wait 0.1");
-        SceneManager.LoadScene("SceneWalkingMontage");
-        Run("wait 0.1");
-        Assert.Contains("loads SCN03-360V-P01-00-L.mp4", Out);
     }
 
     [Fact]

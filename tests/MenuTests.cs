@@ -64,9 +64,10 @@ public class MenuTests : GameTest
         Assert.Equal("Menu2D", Scene);
 
         Run("call SceneManager2D.Share");
-        Assert.Contains("[analytics] Share name=VR Noir", Out);
+        string title = MainConfig.shareTitle;
+        Assert.Contains("[analytics] Share name=" + title, Out);
         Assert.Contains("startActivity android.content.Intent {setAction android.intent.action.SEND, setType text/plain, "
-            + "putExtra android.intent.extra.SUBJECT=VR Noir, putExtra android.intent.extra.TITLE=VR Noir, putExtra android.intent.extra.TEXT="
-            + MainConfig.shareText + "}", AndroidJavaObject.Calls);
+            + "putExtra android.intent.extra.SUBJECT=" + title + ", putExtra android.intent.extra.TITLE=" + title
+            + ", putExtra android.intent.extra.TEXT=" + MainConfig.shareText + "}", AndroidJavaObject.Calls);
     }
 }

@@ -43,7 +43,7 @@ public class StartTests : GameTest
     }
 
     [Fact]
-    public void ALiveContentFileWinsAndIsCachedAndTheCachedCopyWinsOverTheBase()
+    public void ALiveContentFileWinsAndIsCachedItsListedModelPlaysTheLowClipsAndTheCachedCopyWinsOverTheBase()
     {
         SystemInfo.deviceModel = "Low Phone";
         MainConfig.baseUrl = Serve("content.php?v=1", "<content><lowdevices><device>Low Phone</device></lowdevices></content>");
@@ -52,6 +52,9 @@ public class StartTests : GameTest
         Assert.Contains("Updated Live XML", Out);
         Assert.True(MainController.DeviceIsLow);
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "content.xml")));
+        UnityEngine.SceneManagement.SceneManager.LoadScene("SceneWalkingMontage");
+        Run("wait 0.1");
+        Assert.Contains("loads SCN03-360V-P01-00-L.mp4", Out);
 
         MainConfig.baseUrl = Serve("nothing", "");
         Start("Preload3D");

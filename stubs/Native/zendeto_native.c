@@ -1,7 +1,7 @@
 /* Stand-in for the analytics SDK's native core (Zendeto_Native_DataCollector) and its server.
    ZENDETO_VR_SDK names the headset kit; each call that sends data writes one line to the file
-   named by ZENDETO_OUTPUT (stderr when none is named). Notices go back through the debug
-   callback: 0 (plain) on success, 1 (error) on a refusal; a metric that is sent needs none. */
+   named by ZENDETO_OUTPUT (stderr when none is named). Each call reports back through the debug
+   callback: 0 (plain) on success, 1 (error) on a refusal, 4 (debug) for each metric sent. */
 #include <stdarg.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -66,6 +66,7 @@ int zendetoSetMetric(int metric_type, const char *path, const char *key, const c
         report(1, "native: metric refused, no path or key");
         return 1;
     }
+    report(4, "native: metric %s/%s", path, key);
     return write_line("metric %s %s/%s=%s%s", metric_type == 0 ? "static" : "dynamic", path, key,
                       value ? value : "", is_numeric ? " (numeric)" : "");
 }
