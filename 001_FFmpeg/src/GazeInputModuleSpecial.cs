@@ -29,7 +29,6 @@ public class GazeInputModuleSpecial : MonoBehaviour
         raycastResults.Clear();
         EventSystem.current.RaycastAll(pointerData, raycastResults);
         RaycastResult result = raycastResults.Count > 0 ? raycastResults[0] : new RaycastResult();
-        pointerData.pointerCurrentRaycast = result;
 
         // Entering something new starts the fill again from 0.
         if (result.gameObject != pointerData.pointerEnter)

@@ -12,14 +12,12 @@ namespace UnityEngine.EventSystems
     public class PointerEventData
     {
         public GameObject pointerEnter;
-        public RaycastResult pointerCurrentRaycast;
         public PointerEventData(EventSystem eventSystem) { }
     }
 
     public struct RaycastResult
     {
         public GameObject gameObject;
-        public float distance;
         public Vector3 worldPosition;
         public bool isValid { get { return gameObject != null; } }
     }
@@ -32,8 +30,7 @@ namespace UnityEngine.EventSystems
         {
             GameObject target = Host.LookTarget;
             if (target == null || !target.activeInHierarchy) return;
-            Vector3 at = target.transform.position;
-            raycastResults.Add(new RaycastResult { gameObject = target, worldPosition = at, distance = Vector3.Distance(Vector3.zero, at) });
+            raycastResults.Add(new RaycastResult { gameObject = target, worldPosition = target.transform.position });
         }
     }
 }
