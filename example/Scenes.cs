@@ -77,8 +77,9 @@ public static class Scenes
         GameObject go = Obj("PreloadCB");
         PreloadCBManager preload = go.AddComponent<PreloadCBManager>();
         preload.Intro = Tween("Intro", go, true).gameObject;
-        go.AddComponent<VideoTester>().MediaPlayerPrefab = Obj("MediaPlayer", go);
-        go.GetComponent<VideoTester>().MediaPlayerPrefab.AddComponent<MediaPlayerCtrl>();
+        GameObject player = Obj("MediaPlayer", go);
+        player.AddComponent<MediaPlayerCtrl>();
+        go.AddComponent<VideoTester>().MediaPlayerPrefab = player;
         Starter(go, preload.Init);
     }
 

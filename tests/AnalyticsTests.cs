@@ -111,8 +111,7 @@ public class AnalyticsTests : GameTest
     [Fact]
     public void ZendetoVRStartsCollectionWhenEnabled()
     {
-        Host.RegisterScene("Empty", () => { });
-        Host.LoadFirstScene("Empty");
+        StartEmpty();
         GameObject go = new GameObject("Zendeto");
         go.SetActive(false);
         ZendetoVR zendeto = go.AddComponent<ZendetoVR>();

@@ -14,8 +14,7 @@ public class AudioManagerTests : GameTest
 
     public AudioManagerTests()
     {
-        Host.RegisterScene("Empty", () => { });
-        Host.LoadFirstScene("Empty");
+        StartEmpty();
         new GameObject("AudioManager").AddComponent<AudioManager>();
         Host.Run(0.05f);
     }

@@ -69,6 +69,13 @@ public abstract class GameTest : IDisposable
         Host.LoadFirstScene(scene);
     }
 
+    /// <summary>A scene with nothing in it, for objects that a test makes itself.</summary>
+    protected static void StartEmpty()
+    {
+        Host.RegisterScene("Empty", () => { });
+        Host.LoadFirstScene("Empty");
+    }
+
     static void SetStatic(Type type, string field, object value)
     {
         type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, value);

@@ -9,8 +9,7 @@ public class ScriptTests : GameTest
 {
     static MonoBehaviour EmptyScene()
     {
-        Host.RegisterScene("Empty", () => { });
-        Host.LoadFirstScene("Empty");
+        StartEmpty();
         return new GameObject("Runner").AddComponent<LocalController>();
     }
 
@@ -55,7 +54,7 @@ public class ScriptTests : GameTest
     [Fact]
     public void AnimEventPlaysItsShotAndClearPrefsEditorClearsThePrefs()
     {
-        EmptyScene();
+        StartEmpty();
         GameObject go = new GameObject("Shot");
         AudioSource source = go.AddComponent<AudioSource>();
         AnimEvent anim = go.AddComponent<AnimEvent>();
