@@ -104,7 +104,9 @@ public class ChapterTests : GameTest
     public void RooftopBinocularsBuildingAndWindowsLeadToTheCorrectWindowAndItsEnd()
     {
         Start("SceneRooftopObservation");
-        Run("wait 0.1", "call ObservationMananger.ShowBinoculars");
+        Run("wait 0.1");
+        Assert.True(Find<ObservationSoundManager>().RooftopVoiceOver.isPlaying);
+        Run("call ObservationMananger.ShowBinoculars");
         Assert.True(Active("Zoom0"));
         Assert.False(Active("BinocularsItem"));
 
@@ -149,6 +151,7 @@ public class ChapterTests : GameTest
     {
         Start("SceneApartmentSearch");
         Run("wait 121");
+        Assert.False(Find<DNAProgressManager>().Progress.gameObject.activeSelf);
         Assert.True(Active("LocationEntrance"));
         Run("look DNA1", "wait 1.6", "look DNA2", "wait 1.6", "look -");
         Assert.True(Active("LocationEntranceEndButton"));

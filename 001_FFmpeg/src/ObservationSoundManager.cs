@@ -160,6 +160,7 @@ public class ObservationSoundManager : MonoBehaviour {
 	}
 
 	public void PlayVO(){
+		RooftopVoiceOver.Play ();
 	}
 
 	public void StopVO(){
