@@ -15,6 +15,7 @@ public static class Program
         string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "unity-stand-in");
         Application.persistentDataPath = Path.Combine(data, "persistent");
         Application.temporaryCachePath = Path.Combine(data, "cache");
+        Directory.CreateDirectory(Application.persistentDataPath);
         Directory.CreateDirectory(Application.temporaryCachePath);
 
         Scenes.Register(gearVR);
@@ -34,7 +35,7 @@ public static class Program
         switch (command)
         {
             case "": break;
-            case "wait": Host.Run(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)); break;
+            case "wait" when float.TryParse(rest, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float seconds): Host.Run(seconds); break;
             case "call": Call(rest); break;
             case "look": Host.Look(rest); break;
             case "key" when rest == "escape": Host.PressKey(KeyCode.Escape); break;
