@@ -240,8 +240,8 @@ public static class Scenes
         search.DebugGO = WithText("DebugGO", go);
         search.CameraCB = Rig.CB;
         search.CameraVR = Rig.VR;
-        search.DNAProgressCB = Obj("DNAProgress", Rig.CBHead).AddComponent<DNAProgressManager>().gameObject;
-        search.DNAProgressVR = Obj("DNAProgress", Rig.VRHead).AddComponent<DNAProgressManager>().gameObject;
+        search.DNAProgressCB = DNAProgress(Rig.CBHead);
+        search.DNAProgressVR = DNAProgress(Rig.VRHead);
         go.GetComponent<PauseScene>().DNAReticelCB = search.DNAProgressCB;
         go.GetComponent<PauseScene>().DNAReticelGVR = search.DNAProgressVR;
         search.LocationEntrance = Location(search, "LocationEntrance", 2, out search.LocationEntranceEndButton);
@@ -249,6 +249,14 @@ public static class Scenes
         search.LocationTable = Location(search, "LocationTable", 1, out search.LocationTableEndButton);
         Master.SceneSearch = go;
         Master.Scenes = new[] { go };
+    }
+
+    /// <summary>The DNA meter under a head; its image is hidden until the first clue.</summary>
+    static GameObject DNAProgress(GameObject head)
+    {
+        DNAProgressManager progress = Obj("DNAProgress", head).AddComponent<DNAProgressManager>();
+        progress.Progress = Obj("Progress", progress.gameObject, false).AddComponent<Image>();
+        return progress.gameObject;
     }
 
     static int clue;
