@@ -267,7 +267,6 @@ namespace UnityEngine.Events
     {
         Action listeners;
         public void AddListener(Action call) { listeners += call; }
-        public void RemoveListener(Action call) { listeners -= call; }
         public void Invoke() { if (listeners != null) listeners(); }
     }
 }

@@ -118,8 +118,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isDone { get { return true; } }
-
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
 
         /// <summary>Sized from the PNG header; anything else gives Unity's 8x8 placeholder.</summary>
