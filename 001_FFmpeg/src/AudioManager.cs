@@ -129,7 +129,9 @@ public class AudioManager : MonoBehaviour
     void StopAllSyncedAudio()
     {
         foreach (AudioSource source in ContinuingAudio)
+        {
             source.Stop();
+        }
         ContinuingAudio.Clear();
         PendingSyncedAudio.Clear();
     }
@@ -150,7 +152,9 @@ public class AudioManager : MonoBehaviour
     public static void PlaySyncedAudio(MediaPlayerCtrl video, AudioSource[] sources, bool videoPlaying)
     {
         foreach (AudioSource source in sources)
+        {
             PlaySyncedAudio(video, source, videoPlaying);
+        }
     }
 
     public static void PlaySyncedAudioContinue(MediaPlayerCtrl video, AudioSource source)
@@ -182,14 +186,18 @@ public class AudioManager : MonoBehaviour
     public static void PauseAudio(AudioSource[] sources)
     {
         foreach (AudioSource source in sources)
+        {
             if (source.isPlaying)
                 source.Pause();
+        }
     }
 
     public static void ResumeAudio(AudioSource[] sources)
     {
         foreach (AudioSource source in sources)
+        {
             source.UnPause();
+        }
     }
 
     /// <summary>
@@ -203,7 +211,9 @@ public class AudioManager : MonoBehaviour
     public static void FadeIn(AudioSource[] sources, float duration, float delay = 0f)
     {
         foreach (AudioSource source in sources)
+        {
             FadeIn(source, duration, delay);
+        }
     }
 
     /// <summary>
@@ -217,7 +227,9 @@ public class AudioManager : MonoBehaviour
     public static void FadeOut(AudioSource[] sources, float duration, float delay = 0f)
     {
         foreach (AudioSource source in sources)
+        {
             FadeOut(source, duration, delay);
+        }
     }
 
     float OwnVolume(AudioSource source)
