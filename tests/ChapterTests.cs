@@ -173,6 +173,21 @@ public class ChapterTests : GameTest
     }
 
     [Fact]
+    public void ApartmentWindowCluesDuringItsIntroLeadToTheFinalSequenceWithTheVideoHeard()
+    {
+        Start("SceneApartmentSearch");
+        Run("wait 121", "call ApartmentSearchManager.LocationComplete", "wait 0.1");
+        Assert.Equal(0f, Find<MediaPlayerCtrl>().AudioSource.volume);
+        Run("look DNA3", "wait 1.6", "look DNA4", "wait 1.6", "look -", "wait 29");
+        Assert.True(Active("LocationWindowEndButton"));
+
+        Run("call ItemSearchLocationComplete.LocationComplete", "wait 0.1");
+        Assert.True(Active("LocationTable"));
+        Assert.Equal(1f, Find<MediaPlayerCtrl>().AudioSource.volume);
+        Assert.Equal(1f, Find<MediaPlayerController>().AudioSourceSync.volume);
+    }
+
+    [Fact]
     public void ApartmentLoopsTimeOutToTheNextLocation()
     {
         Start("SceneApartmentSearch");

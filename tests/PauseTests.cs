@@ -42,9 +42,11 @@ public class PauseTests : GameTest
         Assert.True(MasterController.IsPaused);
         Assert.True(Find<ObservationMananger>().ShowingPause);
         Assert.True(Find<PauseScene>().Restart3D.interactable);
+        Assert.False(Find<PauseScene>().Cover[0].activeSelf);
         Run("call MasterController.ResumeScene");
         Assert.False(MasterController.IsPaused);
         Assert.False(Find<ObservationMananger>().ShowingPause);
+        Assert.True(Find<PauseScene>().Cover[0].activeSelf);
 
         Run("call MasterController.PauseScene", "call MasterController.RestartScene", "wait 1.2");
         Assert.Contains("[scene] Blank\n[scene] SceneRooftopObservation", Out);
@@ -63,7 +65,8 @@ public class PauseTests : GameTest
         Assert.Equal("Menu2D", Scene);
 
         Start("SceneApartmentSearch");
-        Run("wait 0.1", "key escape", "wait 0.1");
+        Run("wait 0.1", "call MasterController.PauseScene", "key escape", "wait 0.1");
         Assert.Equal("Menu2D", Scene);
+        Assert.Equal(1f, Time.timeScale);
     }
 }

@@ -94,6 +94,25 @@ public class ScriptTests : GameTest
     }
 
     [Fact]
+    public void StereoCGVisualSyncKeepsItsObjectsWhereTheyStandAndMovesThemWithTheHead()
+    {
+        StartEmpty();
+        GameObject head = new GameObject("Head");
+        head.transform.position = new Vector3(0f, 1.5f, 0f);
+        GameObject item = new GameObject("Item");
+        item.transform.position = new Vector3(0f, 0f, 5f);
+        StereoCGVisualSync sync = new GameObject("Sync").AddComponent<StereoCGVisualSync>();
+        sync.CameraHeadCB = head;
+        sync.CameraHeadVR = head;
+        sync.SyncObjects = new[] { item };
+        Host.Run(0.1f);
+        Assert.Equal(new Vector3(0f, 0f, 5f), item.transform.position);
+        head.transform.position = new Vector3(1f, 1.5f, 0f);
+        Host.Run(0.1f);
+        Assert.Equal(new Vector3(1f, 0f, 5f), item.transform.position);
+    }
+
+    [Fact]
     public void FPSDisplayAndFPSGraphShowTheRate()
     {
         Start("Main", true);

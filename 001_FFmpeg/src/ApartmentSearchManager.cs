@@ -228,7 +228,7 @@ public class ApartmentSearchManager : MonoBehaviour, ISceneBehavior
 		MediaPlayer.Load (VideoWindow);
 
 		// The video's own audio is muted during the window intro and restored to 1 in
-		// StartWindowInteraction.
+		// StartWindowInteraction, or in StartFinalSequence when the intro is left early.
 		MediaPlayer.AudioSource.volume = 0;
 		MediaPlayerController.AudioSourceSync.volume = 0;
 
@@ -284,6 +284,9 @@ public class ApartmentSearchManager : MonoBehaviour, ISceneBehavior
 		LocationWindow.SetActive(false);
 
 		LocationTable.SetActive(true);
+
+		MediaPlayer.AudioSource.volume = 1;
+		MediaPlayerController.AudioSourceSync.volume = 1;
 
 		AudioManager.FadeOut (PosB, 0.3f, 0);
 		AudioManager.FadeIn (PosC, 0.3f, 0.15f);

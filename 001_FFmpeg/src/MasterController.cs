@@ -411,10 +411,12 @@ public class MasterController : MonoBehaviour
 	{
         if (MainController.VRPublishMode == MainController.VRPublishModes.Cardboard)
         {
-            // Back on Cardboard leaves for the 2D menu immediately, with no fade or pause.
+            // Back on Cardboard leaves for the 2D menu immediately, with no fade or pause. Time
+            // must be running again, because pausing sets timeScale to 0.
             if (Input.GetKeyDown(KeyCode.Escape) || Cardboard.SDK.BackButtonPressed)
             {
                 AudioManager.FadeOutSoundTrack(1);
+                Time.timeScale = 1;
                 SceneManager.LoadScene("Menu2D");
             }
         }

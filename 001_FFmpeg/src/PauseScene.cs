@@ -132,7 +132,7 @@ public class PauseScene : MonoBehaviour
         {
             for(int i = 0; i < Cover.Length; i ++)
             {
-                Cover[i].SetActive(false);
+                Cover[i].SetActive(true);
             }   
         }
         
@@ -171,10 +171,11 @@ public class PauseScene : MonoBehaviour
         {
             for(int i = 0; i < TurnOffWhenPaused.Length; i ++ )
             {
-                // Flags are not reset here, so an object stays marked until the next Pause.
+                // Flags are reset here, so an object is marked only by the Pause that hid it.
                 if(TurnedOffWhenPausedIndex[i] == 1)
                 {
                     TurnOffWhenPaused[i].SetActive(true);
+                    TurnedOffWhenPausedIndex[i] = 0;
                 }
             }
         }

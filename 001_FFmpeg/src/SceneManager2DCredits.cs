@@ -11,6 +11,8 @@ public class SceneManager2DCredits : MonoBehaviour
 {
 	public GameObject Credits;
 
+	bool leaving;
+
 	public void StartScene()
 	{
 		StartCoroutine (StartSceneRoutine ());
@@ -37,6 +39,10 @@ public class SceneManager2DCredits : MonoBehaviour
 
 	public void BackToMenu ()
 	{
+		// Only the first press leaves; a second one would toggle the tween open again.
+		if (leaving)
+			return;
+		leaving = true;
 		StartCoroutine (BackToMenuRoutine ());
 	}
 

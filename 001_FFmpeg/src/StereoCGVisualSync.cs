@@ -24,7 +24,7 @@ public class StereoCGVisualSync : MonoBehaviour {
 
 		for (int i = 0; i < SyncObjects.Length; i++) {
 			// Start positions are kept as offsets from the head, not as world positions.
-			SyncObjectsPos[i] = SyncObjects [i].transform.position;
+			SyncObjectsPos[i] = SyncObjects [i].transform.position - CameraHead.transform.position;
 		}
 	}
 	
