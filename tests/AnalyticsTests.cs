@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -38,10 +40,16 @@ public class AnalyticsTests : GameTest
     [Fact]
     public void StartSendsTheStaticMetricsConnectsAndOnlyWithCredentials()
     {
-        DataCollector.Start("app-id", "secret");
+        // Holding the console keeps the connection waiting past the next 5 s check.
+        lock (Console.Out)
+        {
+            DataCollector.Start("app-id", "secret");
+            Thread.Sleep(6000);
+        }
         Assert.True(Printed("ZendetoVR : native: connected as app-id"));
         Assert.Contains("metric static d.gpu/model=" + SystemInfo.graphicsDeviceName, Sent("d.gpu/model"));
         Assert.Contains("metric static d.gpu/gdram=1024 (numeric)", Sent("d.gpu/gdram"));
+        Assert.Single(Regex.Matches(Out, "connected as app-id"));
 
         DataCollector.Start("", "secret");
         Assert.Contains(Zendeto.Log.Logger.Instance.getLogToSend().ToList(), l => l.Message.StartsWith("App ID is not defined"));
@@ -79,8 +87,10 @@ public class AnalyticsTests : GameTest
     [Fact]
     public void ActivePausesAndResumesAndTheDynamicMetricsCarryContextTimeAndCamera()
     {
+        DataCollector.Active = false;
         DataCollector.Start("app-id", "secret");
         Assert.True(Printed("connected as app-id"));
+        Assert.DoesNotContain("metric dynamic", Sent("metric dynamic"));
         DataCollector.Active = true;
         DataCollector.Active = false;
         Assert.Contains("[zendeto] pause", Sent("pause"));
@@ -106,6 +116,16 @@ public class AnalyticsTests : GameTest
         Assert.Contains("[zendeto] pause", Sent("pause"));
         Run("app resume");
         Assert.Contains("[zendeto] resume", Sent("resume"));
+    }
+
+    [Fact]
+    public void AFloatEventIsSentWithAPointInACommaCulture()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+        try { EventManager.TrackEvent("Score", 1.5f); }
+        finally { CultureInfo.CurrentCulture = culture; }
+        Assert.Contains("event Score=1.5 (type 4)", Sent("event Score"));
     }
 
     [Fact]

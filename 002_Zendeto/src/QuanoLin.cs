@@ -107,10 +107,10 @@ namespace Zendeto {
 		}
 		
 		/// <summary>
-		/// ToString uses the current culture, so 1.5 can be sent as "1,5" on some locales.
+		/// ToString uses the invariant culture, so 1.5 is sent as "1.5" on every locale.
 		/// </summary>
 		public static void TrackEvent(string eventName, float value) {
-			zendetoSendCustomEvent(eventName, value.ToString(), DataType.Float);
+			zendetoSendCustomEvent(eventName, value.ToString(System.Globalization.CultureInfo.InvariantCulture), DataType.Float);
 		}
 	}
 
@@ -139,6 +139,10 @@ namespace Zendeto {
 		private bool emergencyStop = false;
 		private bool isPlaying = true;
         private bool isActiveOverride = true;
+		/// <summary>
+		/// Set to 1 by the check that starts analytics; Start clears it for its own checks.
+		/// </summary>
+		private int analyticsStarted;
 
 		private Controller () {
 			this.toolbox = new Toolbox();
@@ -253,6 +257,7 @@ namespace Zendeto {
 			// them.
 			this.unityEngine_.CreateMetrics();
 
+			this.analyticsStarted = 0;
 			TimerCallback checkIfHMDConnectedDelegate = new TimerCallback(checkIfHMDConnected);
 			// Due time 0 runs the first check at once on a thread-pool thread, then every 5
 			// seconds until a headset is found.
@@ -260,7 +265,8 @@ namespace Zendeto {
 		}
 
 		/// <summary>
-		/// Runs on a timer thread; a slow pass can overlap the next tick.
+		/// Runs on a timer thread; a slow pass can overlap the next tick, which then leaves the
+		/// start to it.
 		/// </summary>
 		private void checkIfHMDConnected(object parameter) {
 			Log.Logger.Instance.Log(Log.Logger.Type.Debug, "checkIfHMDConnected() called");
@@ -268,12 +274,19 @@ namespace Zendeto {
 			// started.
 			if(this.deviceFactory.Hmd.IsPresent) {
 				// Vrai
+				if (Interlocked.Exchange(ref this.analyticsStarted, 1) == 1) {
+					return;
+				}
 				StartAnalytics(this.appID, this.appSecret);
-				// Stopped before the main timer is created so analytics start only once per
-				// detection.
+				// Stopped before the main timer is created so no later tick checks again.
 				this.checkIfHMDConnectedTimer.Change(Timeout.Infinite, Timeout.Infinite);
+                if (this.mainTimer != null) {
+                    // The timer of an earlier Start is replaced, so each metric is sent once a second.
+                    this.mainTimer.Dispose();
+                }
                 TimerCallback mainDelegate = new TimerCallback(SendRecurrentMetrics);
-                this.mainTimer = new System.Threading.Timer(mainDelegate, this, 0, mainLoopInterval);
+                // Made stopped while paused; OnResume starts it.
+                this.mainTimer = new System.Threading.Timer(mainDelegate, this, this.isPlaying ? 0 : Timeout.Infinite, mainLoopInterval);
 			} else {
 				// Faux
 				Log.Logger.Instance.Log(Log.Logger.Type.Error, "deviceFactory.Hmd.IsPresent == false, no metric will be set.");
@@ -417,14 +430,14 @@ namespace Zendeto {
 		private int randomSeed;
 		
 		public Toolbox() {
-			// The seed is fixed per Toolbox, so each RandomString call with the same length
-			// returns the same string.
+			// The seed is taken per Toolbox and moves on at each RandomString call, so calls
+			// with the same length return different strings.
 			randomSeed = (int) System.DateTime.Now.ToBinary();
 		}
 
 		public string RandomString(int length) {        
 			const string chars = "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
-			System.Random random = new System.Random(randomSeed);
+			System.Random random = new System.Random(randomSeed++);
 			// Builds length characters from the 36-symbol set; length 0 gives an empty string and
 			// a negative length throws.
 			return new string(Enumerable.Repeat(chars, length).Select(s => s[random.Next(s.Length)]).ToArray());

@@ -23,13 +23,18 @@ namespace Zendeto.Device{
 		}
 		
 		/// <summary>
-		/// Any nonzero status from the native call yields an empty name, which falls to the default
-		/// branch below. The buffer holds up to 1024 characters.
+		/// Any nonzero status from the native call, or a helper that can't be loaded, yields an
+		/// empty name, which falls to the default branch below. The buffer holds up to 1024
+		/// characters.
 		/// </summary>
 		private string GetSdkType()
 		{
 			StringBuilder s= new StringBuilder(1024);
-			if(zendetoGetVrSdkType(s) != 0){
+			try {
+				if(zendetoGetVrSdkType(s) != 0){
+					return "";
+				}
+			} catch (TypeLoadException) {
 				return "";
 			}
 			return s.ToString();
