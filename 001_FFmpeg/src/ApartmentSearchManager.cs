@@ -464,10 +464,10 @@ public class ApartmentSearchManager : MonoBehaviour, ISceneBehavior
 
 		// The prompts are paused only if playing, but on resume UnPause is called on both whatever
 		// their state.
-		if (PosA_Prompt.isPlaying == true)
+		if (PosA_Prompt.isPlaying)
 			PosA_Prompt.Pause ();
 
-        if (Timeout_Prompt.isPlaying == true)
+        if (Timeout_Prompt.isPlaying)
             Timeout_Prompt.Pause();
 	}
 

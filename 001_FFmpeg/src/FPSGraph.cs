@@ -58,7 +58,7 @@ public class FPSGraph : MonoBehaviour
         if (counter == 2)
         {
             // FPS from two frames, rounded up: 2 frames in 0.034 s gives 59.
-            int CurrentFrames = Mathf.CeilToInt((float)counter / (float)time);
+            int CurrentFrames = Mathf.CeilToInt((float)counter / time);
             framesArr[idx] = CurrentFrames;
             LastVal = CurrentFrames;
             counter = 0;

@@ -416,7 +416,7 @@ public class MainController : MonoBehaviour
 
         // initComplete is never set in this class, so this exit only triggers if other code sets
         // it.
-        if (initComplete == true)
+        if (initComplete)
             yield break;
 
         // Live Online XML
@@ -536,7 +536,6 @@ public class MainController : MonoBehaviour
         }
         
         // Parse other data
-        int idx;
 
         // When all three sources fail, xmlDoc stays empty, the list stays empty, and DeviceIsLow
         // falls back to the video test. Initialisation still completes.
@@ -546,7 +545,6 @@ public class MainController : MonoBehaviour
         if (lowDevicesRoot.Count > 0)
         {
             XmlNodeList low = lowDevicesRoot[0].ChildNodes;
-            idx = 0;
 
             // Every child node's text is added as a model name, including whitespace text nodes if
             // present.

@@ -119,12 +119,10 @@ public class MaterialManager : MonoBehaviour
 	{
 		// Every setter raises this flag, so several changes in one frame are applied together
 		// once.
-		if(isDirty == true)
+		if(isDirty)
 		{
 			_Material.mainTexture = _Texture;
 			_Material.SetTextureScale("_MainTex", new Vector2(_ScaleX, _ScaleY));
-			_Material.SetTextureScale("_MainTex", new Vector2(_ScaleX, _ScaleY));
-			_Material.SetTextureOffset("_MainTex", new Vector2(_OffsetX, _OffsetY));
 			_Material.SetTextureOffset("_MainTex", new Vector2(_OffsetX, _OffsetY));
 			_Material.color = _Color;
 

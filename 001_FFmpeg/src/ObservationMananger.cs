@@ -465,7 +465,7 @@ public class ObservationMananger : MonoBehaviour, ISceneBehavior {
 	public void OnPauseHandler(){
 		MediaPlayer4Paused = false;
 		ObservationSoundManager.PauseAllSounds();
-		if (MediaPlayer4.GetComponent<MediaPlayerCtrl> ().GetCurrentState () == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING) {
+		if (MediaPlayer4.GetCurrentState () == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING) {
 			MediaPlayer4.Pause ();
 			MediaPlayer4Paused = true;
 		} 

@@ -94,7 +94,7 @@ public class PauseScene : MonoBehaviour
             {
                 // Inactive objects are skipped so Resume does not switch on something that was
                 // already hidden.
-                if(TurnOffWhenPaused[i].activeInHierarchy == true)
+                if(TurnOffWhenPaused[i].activeInHierarchy)
                 {
                     TurnOffWhenPaused[i].SetActive(false);
                     TurnedOffWhenPausedIndex[i] = 1;

@@ -38,7 +38,7 @@ public class ProgressController : MonoBehaviour {
 
 
 
-		if(is2d == true) {
+		if(is2d) {
 			Debug.Log("ProgressController LoadOfficeScene is2d: "+is2d);
 
             // LoadingAnimation reads nextLevel after Loading3D opens, so it must be set before
@@ -59,7 +59,7 @@ public class ProgressController : MonoBehaviour {
 	/// <param name="is2d"> 
 	/// If the player is playing in the 2D menu Canvas </param>
 	private void LoadRooftopCinematic(bool is2d) {
-		if(is2d == true) {
+		if(is2d) {
 			Debug.Log("ProgressController LoadRooftopCinematic is2d: "+is2d);
 
             // The cinematic paths log analytics only from the 2D menu, unlike the scene paths that
@@ -86,7 +86,7 @@ public class ProgressController : MonoBehaviour {
 	/// If the player is playing in the 2D menu Canvas </param>
 	private void LoadRooftopScene(bool is2d) {
         CustomUnityAnalytics.LogSceneEnter("Rooftop", true);
-		if(is2d == true) {
+		if(is2d) {
 			Debug.Log("ProgressController LoadRooftopScene is2d: "+is2d);
 
             LoadingAnimation.nextLevel = "SceneRooftopObservation";
@@ -108,7 +108,7 @@ public class ProgressController : MonoBehaviour {
 	/// <param name="is2d"> 
 	/// If the player is playing in the 2D menu Canvas </param>
 	private void LoadAppartmentCinematic(bool is2d) {
-		if(is2d == true) {
+		if(is2d) {
 			Debug.Log("ProgressController LoadAppartmentCinematic is2d: "+is2d);
 
             CustomUnityAnalytics.LogSceneEnter("Montage2", true);
@@ -132,7 +132,7 @@ public class ProgressController : MonoBehaviour {
 	/// If the player is playing in the 2D menu Canvas </param>
 	private void LoadAppartmentScene(bool is2d) {
         CustomUnityAnalytics.LogSceneEnter("Appartment", true);
-		if(is2d == true) {
+		if(is2d) {
 			Debug.Log("ProgressController LoadAppartmentScene is2d: "+is2d);
 
             LoadingAnimation.nextLevel = "SceneApartmentSearch";

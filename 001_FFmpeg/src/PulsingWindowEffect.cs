@@ -44,7 +44,7 @@ public class PulsingWindowEffect : MonoBehaviour {
 	}
 
 	void OnEnable () {
-		if(init == true)
+		if(init)
 		{
 			pulseRoutine = StartCoroutine(PulseImage());
 		}
@@ -65,7 +65,7 @@ public class PulsingWindowEffect : MonoBehaviour {
 			// t stays between 0 and PulseSpeed, so the curve is sampled over 0 to 1.
 			color.a = Mathf.Lerp(minAlpha, 1f, PulseCurve.Evaluate(t/PulseSpeed));
 
-			if(forward == true)
+			if(forward)
 			{
 				if(t < PulseSpeed)
 				{

@@ -99,7 +99,7 @@ namespace Zendeto {
 		}
 		
 		public static void TrackEvent(string eventName,bool value) {
-			if (value == true) {
+			if (value) {
 				zendetoSendCustomEvent(eventName, "true", DataType.Bool);
 			} else {
 				zendetoSendCustomEvent(eventName, "false", DataType.Bool);
@@ -156,7 +156,7 @@ namespace Zendeto {
 		/// per pause.
 		/// </summary>
 		public void OnPause() {
-			if (this.isPlaying == true) {
+			if (this.isPlaying) {
 				Log.Logger.Instance.Log(Log.Logger.Type.Debug, "OnPause() called");
 				if (this.mainTimer != null) {
 					// Completly stop the main timer : directly stop sending
@@ -171,7 +171,7 @@ namespace Zendeto {
 		public void OnResume() {
 			// Resume is refused while ActiveOverride is false, so lifecycle events cannot restart
 			// sending that the game switched off.
-			if (this.ActiveOverride == true && this.isPlaying == false) {
+			if (this.ActiveOverride && !this.isPlaying) {
 				Log.Logger.Instance.Log(Log.Logger.Type.Debug, "OnResume() called");
 				if (this.mainTimer != null) {
 					// Restarts with a full one-second delay rather than firing immediately.
@@ -190,7 +190,7 @@ namespace Zendeto {
                 // The field is stored before OnResume runs because OnResume reads ActiveOverride.
                 this.isActiveOverride = value;
                 this.unityEngine_.ActiveOverride = value;
-                if(value == true) {
+                if(value) {
                     this.OnResume();
                 } else {
                     this.OnPause();
