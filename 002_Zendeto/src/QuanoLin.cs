@@ -318,7 +318,7 @@ namespace Zendeto {
 				if(!emergencyStop) {
 					// Type 0 marks the metric as static for the native side; any non-zero result
 					// stops all later sends.
-					if (this.nativeWrapper.SetMetric(0, metric.Path, metric.Key, metric.Value, metric.isNumeric) != 0) {
+					if (this.nativeWrapper.SetMetric((int)Metric.Metric.Type.Static, metric.Path, metric.Key, metric.Value, metric.isNumeric) != 0) {
 						emergencyStop = true;
 					}
 				}
@@ -335,7 +335,7 @@ namespace Zendeto {
 			// Sending all Dynamic Metrics (values are mutable)
 			foreach (Metric.Metric metric in Metric.MetricPool.Instance.GetListOfDynamicMetrics()) {
 				if(!emergencyStop) {
-					if(this.nativeWrapper.SetMetric(1, metric.Path, metric.Key, metric.Value, metric.isNumeric) != 0) {
+					if(this.nativeWrapper.SetMetric((int)Metric.Metric.Type.Dynamic, metric.Path, metric.Key, metric.Value, metric.isNumeric) != 0) {
 						emergencyStop = true;
 					}
 				}
@@ -352,11 +352,11 @@ namespace Zendeto {
 		/// Kept in a static field so the delegate is not collected while native code still holds
 		/// its function pointer.
 		/// </summary>
-		private static MyDelegate logDelegate;
+		private static LogDelegate logDelegate;
 
 		public NativeWrapper() {
 			// Add the Log function to native core library
-			logDelegate = new MyDelegate(LogFromNativePlugin);
+			logDelegate = new LogDelegate(LogFromNativePlugin);
 			zendetoSetDebugFunction(Marshal.GetFunctionPointerForDelegate(logDelegate));
 		}
 
@@ -373,7 +373,7 @@ namespace Zendeto {
 		private static extern int zendetoConnect(string app_id, string app_secret);
 
 		[DllImport(dllLocation, CharSet = CharSet.Ansi)]
-		private static extern int zendetoSetMetric(int metricType, string jsonPath, string metricKey,string metricValue, [MarshalAs(UnmanagedType.I1)] bool x);
+		private static extern int zendetoSetMetric(int metricType, string jsonPath, string metricKey,string metricValue, [MarshalAs(UnmanagedType.I1)] bool isNumeric);
 
 		[DllImport(dllLocation, CharSet = CharSet.Ansi)]
 		private static extern int zendetoOnDisable();
@@ -389,7 +389,7 @@ namespace Zendeto {
 		/// each log call.
 		/// </summary>
 		[UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-		internal delegate void MyDelegate(int type, string message);
+		internal delegate void LogDelegate(int type, string message);
 				
 		/// <summary>
 		/// Collapses any non-zero native result to 1 so callers only test for zero.

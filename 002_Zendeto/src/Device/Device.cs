@@ -7,7 +7,7 @@ namespace Zendeto.Device {
         private string smartphoneID;
         private Metric.ImmutableMetric deviceID;
 		private Metric.ImmutableMetric deviceModel;
-		private Metric.ImmutableMetric deviceKind;
+		private Metric.ImmutableMetric deviceBrand;
 
 		public CardboardHMD() {
 
@@ -29,8 +29,8 @@ namespace Zendeto.Device {
 			this.deviceModel = new Metric.ImmutableMetric("d.headset", "model", "Google Cardboard");
 			Metric.MetricPool.Instance.AddMetric(this.deviceModel);
 
-			this.deviceKind = new Metric.ImmutableMetric("d.headset", "brand", "Google");
-			Metric.MetricPool.Instance.AddMetric(this.deviceKind);
+			this.deviceBrand = new Metric.ImmutableMetric("d.headset", "brand", "Google");
+			Metric.MetricPool.Instance.AddMetric(this.deviceBrand);
 
 		}
 

@@ -125,7 +125,7 @@ namespace Zendeto.Device{
 			}
 		}
 		
-		[DllImport("Zendeto_Native_DataCollector", EntryPoint = "zendetoGetVrSdkType", CharSet = CharSet.Ansi)]
+		[DllImport(dllLocation, EntryPoint = "zendetoGetVrSdkType", CharSet = CharSet.Ansi)]
 		private static extern int zendetoGetVrSdkType(StringBuilder SdkType);
 	}
 }

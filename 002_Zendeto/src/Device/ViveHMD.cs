@@ -10,7 +10,7 @@ namespace Zendeto.Device
 		private string  smartphoneID;
 		private ImmutableMetric deviceID;
 		private ImmutableMetric deviceModel;
-		private ImmutableMetric deviceKind;
+		private ImmutableMetric deviceBrand;
 		
 		public ViveHMD()
 		{
@@ -26,9 +26,8 @@ namespace Zendeto.Device
 			deviceModel = new ImmutableMetric("d.headset","model","HTC Vive");
 			MetricPool.Instance.AddMetric(deviceModel);
 			
-			// This field holds the brand metric, despite its name.
-			deviceKind = new ImmutableMetric("d.headset", "brand", "HTC");
-			MetricPool.Instance.AddMetric(deviceKind);
+			deviceBrand = new ImmutableMetric("d.headset", "brand", "HTC");
+			MetricPool.Instance.AddMetric(deviceBrand);
 		}
 	}
 }
