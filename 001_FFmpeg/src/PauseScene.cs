@@ -28,7 +28,7 @@ public class PauseScene : MonoBehaviour
 
     public GameObject[] TurnOffWhenPaused;
 
-    private int[] TurnedOffWhenPausedIndex;
+    private int[] TurnedOffWhenPausedFlags;
 
     void Awake()
     {
@@ -36,10 +36,10 @@ public class PauseScene : MonoBehaviour
         {
             // One flag per TurnOffWhenPaused entry; 1 marks an object that Pause switched off, so
             // Resume only turns back on what was active.
-            TurnedOffWhenPausedIndex = new int[TurnOffWhenPaused.Length];
-            for(int i = 0; i < TurnedOffWhenPausedIndex.Length; i ++)
+            TurnedOffWhenPausedFlags = new int[TurnOffWhenPaused.Length];
+            for(int i = 0; i < TurnedOffWhenPausedFlags.Length; i ++)
             {
-                TurnedOffWhenPausedIndex[i] = 0;
+                TurnedOffWhenPausedFlags[i] = 0;
             }
         }
     }
@@ -97,15 +97,15 @@ public class PauseScene : MonoBehaviour
                 if(TurnOffWhenPaused[i].activeInHierarchy)
                 {
                     TurnOffWhenPaused[i].SetActive(false);
-                    TurnedOffWhenPausedIndex[i] = 1;
+                    TurnedOffWhenPausedFlags[i] = 1;
                 }
             }
         }
 
         // Direction from the holder to the world origin; the menu is assumed to orbit the origin.
-        Vector3 directionToHolder = Vector3.zero - PauseMenuHolder.transform.position;
+        Vector3 directionFromHolder = Vector3.zero - PauseMenuHolder.transform.position;
 
-        float angleToRotate = Mathf.Atan2(directionToHolder.z, directionToHolder.x) * Mathf.Rad2Deg;
+        float angleToRotate = Mathf.Atan2(directionFromHolder.z, directionFromHolder.x) * Mathf.Rad2Deg;
 
         // Converts the Atan2 angle, counter-clockwise from +X, to a Unity yaw, clockwise from +Z,
         // in the range 0 to 360.
@@ -172,10 +172,10 @@ public class PauseScene : MonoBehaviour
             for(int i = 0; i < TurnOffWhenPaused.Length; i ++ )
             {
                 // Flags are reset here, so an object is marked only by the Pause that hid it.
-                if(TurnedOffWhenPausedIndex[i] == 1)
+                if(TurnedOffWhenPausedFlags[i] == 1)
                 {
                     TurnOffWhenPaused[i].SetActive(true);
-                    TurnedOffWhenPausedIndex[i] = 0;
+                    TurnedOffWhenPausedFlags[i] = 0;
                 }
             }
         }
